@@ -27,8 +27,6 @@ public abstract class AppTest
     protected AppTest()
     {
         server.Wait();
-        phone.DirectoryDB = folder;
-        Directory.CreateDirectory(folder);
         phone.Alerts.Clear();
         Server.Punches.Clear();
         CrossConnectivity.Current.IsConnected = true;
