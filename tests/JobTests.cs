@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using LocalizalosApp.Models;
 using LocalizalosApp.Pages;
 using LocalizalosApp.ViewModels;
@@ -131,6 +132,7 @@ public class ArrivalTests : AppTest
     [Fact]
     public void ArrivalPostsThePositionAndStoresThePunchAndHourIn()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
         SignedIn();
 
         Arrival();
@@ -138,7 +140,7 @@ public class ArrivalTests : AppTest
         Assert.Equal("0", LastPunch("isBreak"));
         Assert.Equal("0", LastPunch("final"));
         Assert.Equal("3", LastPunch("casetaId"));
-        Assert.Equal((18.47).ToString(), LastPunch("latitud"));
+        Assert.Equal("18.47", LastPunch("latitud"));
         var punch = data.First<Punchado>(false);
         Assert.True(punch.EntradaJornada);
         Assert.False(punch.Break);
@@ -169,6 +171,7 @@ public class BreakTests : AppTest
     [Fact]
     public void TwoBreaksPostStartAndEndThenCancelReturnsHome()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
         SignedIn();
         Arrival();
 
@@ -176,12 +179,14 @@ public class BreakTests : AppTest
         Assert.Contains("Entrada", phone.Screen());
         Run("tap Registrar Break");
         Assert.Equal("1", LastPunch("isBreak"));
+        Assert.Equal("18.47", LastPunch("latitud"));
         Assert.True(data.First<Punchado>(false).Break);
 
         Run("tap Break");
         Assert.Contains("Salida", phone.Screen());
         Run("tap Registrar Break");
         Assert.Equal("0", LastPunch("isBreak"));
+        Assert.Equal("-69.9", LastPunch("longitud"));
         var punch = data.First<Punchado>(false);
         Assert.False(punch.Break);
         Assert.False(punch.EntradaJornada);

@@ -18,7 +18,7 @@ namespace LocalizalosApp.Models
         public string Descripcion { get; set; }
 
         //RELACIONES
-        [ManyToOne(CascadeOperations = CascadeOperation.CascadeRead)]
+        [OneToMany(CascadeOperations = CascadeOperation.CascadeRead)]
         public List<Punchado> Punchados { get; set; }
 
     }

@@ -27,7 +27,7 @@ namespace LocalizalosApp.Models
         public Boolean Inactivo { get; set; }
 
         //RELACIONES
-        [ManyToOne(CascadeOperations = CascadeOperation.CascadeRead)]
+        [OneToMany(CascadeOperations = CascadeOperation.CascadeRead)]
         public List<Punchado> Punchados { get; set; }
     }
 }

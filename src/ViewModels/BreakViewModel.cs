@@ -8,6 +8,7 @@ namespace LocalizalosApp.ViewModels
     using Plugin.Geolocator;
     using System;
     using System.ComponentModel;
+    using System.Globalization;
     using System.Linq;
     using System.Windows.Input;
     using Xamarin.Forms;
@@ -172,10 +173,10 @@ namespace LocalizalosApp.ViewModels
                     Comentario = ponchado.Comentario,
                     Break = true,
                 };
-                // Arguments are positional strings. The coordinates use ToString with the device's
-                // current culture. A null comment is sent as "." so the parameter is never empty,
-                // and the final "0" leaves the workday open.
-                var response2 = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ponchado.ClienteId, ponchado.Nombre, ponchado.ActividadId.ToString(), position.Latitude.ToString(), position.Longitude.ToString(), this.Comentario == null ? "." : this.Comentario, empleado.CasetaId.ToString(), "1", "0");
+                // Arguments are positional strings. The coordinates are written with a decimal point
+                // whatever the device's culture. A null comment is sent as "." so the parameter is
+                // never empty, and the final "0" leaves the workday open.
+                var response2 = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ponchado.ClienteId, ponchado.Nombre, ponchado.ActividadId.ToString(), position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), this.Comentario == null ? "." : this.Comentario, empleado.CasetaId.ToString(), "1", "0");
 
                 // Both flags are reset before the response is checked, so success and failure both
                 // leave the page enabled.
@@ -209,7 +210,7 @@ namespace LocalizalosApp.ViewModels
                     Break = false,
                     EntradaJornada = false,
                 };
-                var response5 = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ponchado.ClienteId, ponchado.Nombre, ponchado.ActividadId.ToString(), position.Latitude.ToString(), position.Longitude.ToString(), this.Comentario == null ? "." : this.Comentario, empleado.CasetaId.ToString(), "0", "0");
+                var response5 = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ponchado.ClienteId, ponchado.Nombre, ponchado.ActividadId.ToString(), position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), this.Comentario == null ? "." : this.Comentario, empleado.CasetaId.ToString(), "0", "0");
 
                 IsRunning = false;
                 IsEnabled = true;

@@ -8,6 +8,7 @@ namespace LocalizalosApp.ViewModels
     using Plugin.Geolocator;
     using System;
     using System.ComponentModel;
+    using System.Globalization;
     using System.Windows.Input;
 
     /// <summary>
@@ -119,7 +120,7 @@ namespace LocalizalosApp.ViewModels
             var empleado = dataService.First<Empleado>(false);
 
             // The arrival posts break "0" and final "0", which opens the workday.
-            var response = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ClienteId, Nombre, ActividadId.ToString(), position.Latitude.ToString(), position.Longitude.ToString(), Comentario == null ? "." : Comentario, empleado.CasetaId.ToString(), "0", "0");
+            var response = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ClienteId, Nombre, ActividadId.ToString(), position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), Comentario == null ? "." : Comentario, empleado.CasetaId.ToString(), "0", "0");
 
             IsRunning = false;
             IsEnabled = true;

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -134,7 +135,7 @@ public class Phone : IPlatformServices, ISystemResourcesProvider, IConfig
                 ((IButtonController)button).SendClicked();
                 break;
             case "gps":
-                var position = rest.Split(' ').Select(double.Parse).ToArray();
+                var position = rest.Split(' ').Select(number => double.Parse(number, CultureInfo.InvariantCulture)).ToArray();
                 CrossGeolocator.Current.Position = new Position { Latitude = position[0], Longitude = position[1] };
                 break;
             case "offline":

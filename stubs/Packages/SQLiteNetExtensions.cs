@@ -10,7 +10,7 @@ namespace SQLiteNetExtensions.Attributes
     }
 
     [AttributeUsage(AttributeTargets.Property)]
-    public class ManyToOneAttribute : Attribute
+    public class OneToManyAttribute : Attribute
     {
         public CascadeOperation CascadeOperations { get; set; }
     }
