@@ -176,16 +176,16 @@ namespace LocalizalosApp.ViewModels
                 // Arguments are positional strings. The coordinates are written with a decimal point
                 // whatever the device's culture. A null comment is sent as "." so the parameter is
                 // never empty, and the final "0" leaves the workday open.
-                var response2 = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ponchado.ClienteId, ponchado.Nombre, ponchado.ActividadId.ToString(), position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), this.Comentario == null ? "." : this.Comentario, empleado.CasetaId.ToString(), "1", "0");
+                var response = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ponchado.ClienteId, ponchado.Nombre, ponchado.ActividadId.ToString(), position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), this.Comentario == null ? "." : this.Comentario, empleado.CasetaId.ToString(), "1", "0");
 
                 // Both flags are reset before the response is checked, so success and failure both
                 // leave the page enabled.
                 IsRunning = false;
                 IsEnabled = true;
 
-                if (!response2.IsSuccess)
+                if (!response.IsSuccess)
                 {
-                    await dialogService.ShowMessage("Error", response2.Message);
+                    await dialogService.ShowMessage("Error", response.Message);
                     return;
                 }
                 // The local record is replaced only after the server accepts it. On failure the
@@ -210,14 +210,14 @@ namespace LocalizalosApp.ViewModels
                     Break = false,
                     EntradaJornada = false,
                 };
-                var response5 = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ponchado.ClienteId, ponchado.Nombre, ponchado.ActividadId.ToString(), position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), this.Comentario == null ? "." : this.Comentario, empleado.CasetaId.ToString(), "0", "0");
+                var response = await apiService.PostOrPutPunchadoByEmpleadoID(parameters.URLBase, "/api", "/Punchado/PostOrPutPunchadoByEmpleadoID", empleado.EmpleadoId.ToString(), ponchado.ClienteId, ponchado.Nombre, ponchado.ActividadId.ToString(), position.Latitude.ToString(CultureInfo.InvariantCulture), position.Longitude.ToString(CultureInfo.InvariantCulture), this.Comentario == null ? "." : this.Comentario, empleado.CasetaId.ToString(), "0", "0");
 
                 IsRunning = false;
                 IsEnabled = true;
 
-                if (!response5.IsSuccess)
+                if (!response.IsSuccess)
                 {
-                    await dialogService.ShowMessage("Error", response5.Message);
+                    await dialogService.ShowMessage("Error", response.Message);
                     return;
                 }
                 dataService.DeleteAllAndInsert(ponchado2);
