@@ -278,9 +278,9 @@ namespace LocalizalosApp.ViewModels
         /// Only the Hours and Minutes parts are used, so whole days drop out. Entry 09:05 and now
         /// 17:40 gives "Horas: 08" and "Minutos: 35", and 26h30m shows as "Horas: 02".
         /// </summary>
-        private static string GetTimeElapsed(DateTime datimetime) 
+        private static string GetTimeElapsed(DateTime hourIn) 
         {
-            return string.Format("Horas: " + (((DateTime.Now) - (datimetime)).Hours).ToString().PadLeft(2, '0') + Environment.NewLine + "Minutos: " + (((DateTime.Now) - (datimetime)).Minutes).ToString().PadLeft(2, '0'));
+            return string.Format("Horas: " + (((DateTime.Now) - (hourIn)).Hours).ToString().PadLeft(2, '0') + Environment.NewLine + "Minutos: " + (((DateTime.Now) - (hourIn)).Minutes).ToString().PadLeft(2, '0'));
         }
 
         private void LoadMenu()
